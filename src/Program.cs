@@ -1,4 +1,5 @@
 using Microsoft.Extensions.Hosting;
+using Quartz;
 using Serilog;
 using websockets;
 

@@ -1,0 +1,5 @@
+namespace websockets;
+
+public class ActiveDirectoryService
+{
+}

@@ -1,0 +1,6 @@
+namespace websockets.Config
+{
+    public class GeneralSettings
+    {
+    }
+}
